@@ -3,9 +3,9 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using Radzen;
-using YGOVN2.Shared;
-using YGOVN2.Shared.Extension;
-using YGOVN2.Shared.gRPCService;
+using ZENRETIA2.Shared;
+using ZENRETIA2.Shared.Extension;
+using ZENRETIA2.Shared.gRPCService;
 
 namespace TournamentDetails;
 public partial class TournamentDetails
@@ -272,7 +272,7 @@ public partial class TournamentDetails
         return Task.CompletedTask;
     }
 
-    private void removeCurrentCardFromCurrentDeck(Card card)
+    protected void removeCurrentCardFromCurrentDeck(Card card)
     {
         // Remove deletes only the first matching entry, so one click removes a single copy of a
         // card.
@@ -284,7 +284,7 @@ public partial class TournamentDetails
         this.StateHasChanged();
     }
 
-    private void removeCurrentCardFromSideDeck(Card card)
+    protected void removeCurrentCardFromSideDeck(Card card)
     {
         if (SideDeckCardList.Contains(card))
         {
@@ -294,7 +294,7 @@ public partial class TournamentDetails
         this.StateHasChanged();
     }
 
-    private async Task OnChangeSelectCurrentCard(object value)
+    protected async Task OnChangeSelectCurrentCard(object value)
     {
         string Current_Value = value.ToString();
         // Blank or whitespace input leaves the current card list unchanged; an empty search result

@@ -1,8 +1,8 @@
 using InterfaceService.Services;
 using Microsoft.AspNetCore.Components;
 using System.Linq;
-using ZALVOTRO.Shared;
-using ZALVOTRO.Shared.gRPCService;
+using ZENRETIA2.Shared;
+using ZENRETIA2.Shared.gRPCService;
 
 namespace TournamentDetails
 {
@@ -18,7 +18,7 @@ namespace TournamentDetails
             // Both values must be restored together; if either is missing the page falls back to a
             // full GetData load instead of mixing saved and fresh state.
             bool tournamentDetailsPageFound = ApplicationState.TryTakeFromJson<TournamentDetailsPage>("tournamentDetailsPage", out var tournamentDetails);
-            bool currentGameplayFound = ApplicationState.TryTakeFromJson<ZALVOTRO.Shared.gRPCService.GameplayTypeV2>("CurrentGameplay", out var game);
+            bool currentGameplayFound = ApplicationState.TryTakeFromJson<ZENRETIA2.Shared.gRPCService.GameplayTypeV2>("CurrentGameplay", out var game);
 
             if (tournamentDetailsPageFound && currentGameplayFound)
             {
@@ -55,7 +55,7 @@ namespace TournamentDetails
             StateHasChanged();
         }
 
-        async Task LoadDeckEditor()
+        public async Task EditTournamentDeck()
         {
             // The one-millisecond delay yields so the caller can render before the service calls
             // run.

@@ -1,7 +1,4 @@
 using Blazored.LocalStorage;
-using YGOVN2.Shared.Commons;
-using YGOVN2.Shared.DataExchange.Tournament;
-using YGOVN2.Shared.Exceptions;
 using Majorsoft.Blazor.Components.Modal;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -9,15 +6,14 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.JSInterop;
 using Radzen;
-using Shared.Components;
-using Shared.Components.Loading;
-using Shared.Components.Notification;
 using System;
-using Shared.Components.SetnodeSearch;
 using System.Net.Http.Json;
-using YGOVN2.Shared.DataModels;
-using YGOVN2.Shared.DataExchange.Client;
 using System.Linq.Expressions;
+using InterfaceService.Services;
+using Radzen.Blazor;
+using ShareLoading;
+using ZENRETIA2.Shared;
+using ZENRETIA2.Shared.Extension;
 
 namespace TournamentDetails;
 
@@ -32,13 +28,23 @@ public partial class TournamentDetails : ComponentBase, IDisposable
     public string Image;
 
     private bool _modalAnimate = true;
-    ModalDialog _dialog;
-    ModalDialog _teamRegisterDialog;
+    protected ModalDialog _dialog;
+    protected ModalDialog _teamRegisterDialog;
+    /// <summary>
+    /// True shows the team list; false shows the create-or-join choice.
+    /// </summary>
     public bool OpenSelectTeam;
     public bool IsMetaDuelist = false;
+    /// <summary>
+    /// When true, the dialog shows English texts; when false, Vietnamese.
+    /// </summary>
+    public bool IsSelroRel => IsMetaDuelist;
 
     public bool IsLoadingTeam = false;
     public bool IsLoadingRegisterTeam = false;
+    /// <summary>
+    /// While true, only SelectedTeam keeps its join button, so no second join can start.
+    /// </summary>
     public bool IsLoadingJoinTeam = false;
     public bool IsDownloading = false;
     public bool IsLoadingYDK = false;
@@ -63,8 +69,51 @@ public partial class TournamentDetails : ComponentBase, IDisposable
 
     public AuthenticationState authentication;
 
-    public bool IsOpenDeckEditor;
-    public bool SideDeck;
+    // Register Team dialog
+    public List<CustomUser> userList = new();
+    public List<Duelist> AggregatedList = new();
+    public List<Duelist> SelectedUserList => tournamentDetailsPage.UserList;
+    public bool NotLoadingRegisteredTeam => !IsLoadingTeam;
+    public bool NotFullyRegistered => tournamentDetailsPage.CanCreateTeam;
+    public bool IsLoadingUserName = false;
+    public Duelist duelist => tournamentDetailsPage.Duelist ?? new Duelist();
 
+    /// <summary>
+    /// The places of the signed-in captain's team: a member's name, or empty for an open place.
+    /// </summary>
+    public TournamentUsers TournamentUsers
+    {
+        get
+        {
+            var members = SelectDuelList.Where(c => c.CompetitorId == tournamentDetailsPage.Duelist?.CompetitorId).OrderBy(c => c.Id);
+            var places = members.Select(c => new TournamentUser { Username = c.CustomUser?.Username, Name = c.CustomUser?.ShowName }).ToList();
+            while (places.Count < TournamentType.UserPerTeam)
+            {
+                places.Add(new TournamentUser());
+            }
+            return new TournamentUsers { AddUsers = places };
+        }
+    }
 
+    private async Task OnLoadUserData(LoadDataArgs args)
+    {
+        if (!string.IsNullOrWhiteSpace(args.Filter))
+        {
+            userList = await _userService.SearchUserByUsername(args.Filter);
+            await InvokeAsync(StateHasChanged);
+        }
+    }
+
+    private async Task OnChangeSelectUserName(object value)
+    {
+        IsLoadingUserName = true;
+        var chosen = (await _userService.SearchUserByUsername(value?.ToString())).Where(c => c.Username == value?.ToString());
+        foreach (var user in chosen.Where(c => !AggregatedList.Exists(d => d.CustomUserId == c.Id)))
+        {
+            userList.RemoveAll(c => c.Id == user.Id);
+            userList.Add(user);
+            AggregatedList.Add(new Duelist { CustomUserId = user.Id });
+        }
+        IsLoadingUserName = false;
+    }
 }

@@ -20,13 +20,14 @@ using Radzen;
 using Radzen.Blazor;
 using ShareComponent.Shared;
 using ShareLoading;
-using ZALVOTRO.Shared;
-using gRPCService = ZALVOTRO.Shared.gRPCService;
+using ZENRETIA2.Shared;
+using gRPCService = ZENRETIA2.Shared.gRPCService;
 
 namespace TournamentDetails;
 
-using ZALVOTRO.Shared.Extension;
+using ZENRETIA2.Shared.Extension;
 
+[Route("/gameplay/{gameplay}/tournament/submit-deck/{id:int}/{slug}")]
 public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
 {
     private const string DeckBoxStyle = "border: 1px solid #1c3662; background-color: #020e1a; padding: 0 5px;";
@@ -1166,7 +1167,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
             builder.CloseElement();
         }
 
-        if (currentItem.TournamentDuelTypeId == EnumExtensions.GetIntValue(TournamentDuelType.Swiss))
+        if (currentItem.TournamentDuelTypeId == EnumExtensions.GetIntValue(TournamentDuelType.SwissSystem))
         {
             builder.OpenElement(25, "p");
             builder.AddContent(26, modeLabel);

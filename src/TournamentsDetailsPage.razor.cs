@@ -9,8 +9,8 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using Majorsoft.Blazor.Components.Modal;
 using Microsoft.AspNetCore.Components;
-using YGOVN2.Shared;
-using YGOVN2.Shared.gRPCService;
+using ZENRETIA2.Shared;
+using ZENRETIA2.Shared.gRPCService;
 
 namespace TournamentDetails
 {
@@ -25,13 +25,13 @@ namespace TournamentDetails
         [Inject] private ICardSuggestionService _cardSuggestionService { get; set; }
         [Inject] private IAuthenticationStateProvider AuthenticationStateProvider { get; set; }
         [Inject] private IUserService _userService { get; set; }
-        [Inject] private NavigationManager NavigationManager { get; set; }
-        [Inject] private ITournamentService _tournamentService { get; set; }
+        [Inject] protected NavigationManager NavigationManager { get; set; }
+        [Inject] protected ITournamentService _tournamentService { get; set; }
         [Inject] private IPersistentComponentState ApplicationState { get; set; }
         [Inject] private IImageService _imageService { get; set; }
-        [Inject] private IGameplayService _gameplayService { get; set; }
-        [Inject] private INavigationService _navs { get; set; }
-        [Inject] private IJSRuntime JSRuntime { get; set; }
+        [Inject] protected IGameplayService _gameplayService { get; set; }
+        [Inject] protected INavigationService _navs { get; set; }
+        [Inject] protected IJSRuntime JSRuntime { get; set; }
 
         //Local
         private double _overlayOpacity = 0.3;
@@ -41,10 +41,8 @@ namespace TournamentDetails
         private bool _modalFocus = true;
         private bool _modalCentered = true;
         private bool _modalShowClose = true;
-        private ModalDialog _dialog;
 
         //Public
-        public bool IsMetaDuelist;
         public List<Competitor> SelectTeamList = new();
         public List<Duelist> SelectDuelList = new();
         public Card currentCard = new();
@@ -57,8 +55,6 @@ namespace TournamentDetails
         public List<Deck> ReUseditemList = new();
         public List<Card> ReUsedAllCardList = new();
         public int ReUsedPageSize = 7;
-        public int ReUsedTotalPage;
-        public int ReUsedCurrentPage;
         public bool NotReUsedDeck = true;
         public CustomUser User = new CustomUser();
         public Deck currentDeck = new Deck();
@@ -76,7 +72,6 @@ namespace TournamentDetails
         public RegisterTournamentModel RegisterModel = new RegisterTournamentModel();
         public RegisterTeamTournamentModel TeamRegisterModel = new RegisterTeamTournamentModel();
         public TournamentDetailsPage tournamentDetailsPage = new TournamentDetailsPage();
-        private PersistingComponentStateSubscription persistingSubscription;
 
         //EditDeck
         public bool IsOpenDeckEditor;

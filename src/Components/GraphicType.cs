@@ -1,0 +1,7 @@
+namespace ShareComponent.Shared
+{
+    public enum GraphicType
+    {
+        Winnter = 1
+    }
+}
