@@ -4,6 +4,8 @@ using TournamentDetails;
 using TournamentDetails.Services;
 
 var builder = WebApplication.CreateBuilder(args);
+// Serves the packages' and the framework's static files from the build output, as `dotnet run` starts it.
+builder.WebHost.UseStaticWebAssets();
 
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme)
@@ -14,7 +16,7 @@ builder.Services.AddTournamentDetails();
 
 var app = builder.Build();
 
-app.UseStaticFiles();
+app.MapStaticAssets();
 app.UseAuthentication();
 app.UseAuthorization();
 app.UseAntiforgery();

@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using Bunit;
 using Bunit.TestDoubles;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using TournamentDetails.Services;
 
@@ -27,6 +28,12 @@ public abstract class PageTest : BunitContext
         Authorization.SetAuthorized(email);
         Authorization.SetClaims(new Claim(ClaimTypes.Email, email));
     }
+
+    protected T Service<T>() => Services.GetRequiredService<T>();
+
+    /// <summary>Clicks the first button whose text contains the given text.</summary>
+    protected static void ClickButton<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
+        page.FindAll("button").First(c => c.TextContent.Contains(text)).Click();
 
     protected IRenderedComponent<TournamentDetails> RenderDetails(int id, string gameplay = "duel-links", string slug = "sample") =>
         Render<TournamentDetails>(p => p.Add(c => c.id, id).Add(c => c.gameplay, gameplay).Add(c => c.slug, slug));
