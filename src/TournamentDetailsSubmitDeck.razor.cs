@@ -1418,6 +1418,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
     {
         IsLoadingEDOPro = true;
         CurrentCardList = new List<Card>();
+        SideDeckCardList = new List<Card>();
         StateHasChanged();
         var formFile = e.File;
 

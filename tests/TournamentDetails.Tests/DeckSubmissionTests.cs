@@ -216,7 +216,7 @@ public class DeckSubmissionTests : PageTest
 
         page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang cuối")).Click();
 
-        Assert.Contains("3 / 3", page.Find(".page-link-static").TextContent);
+        page.WaitForAssertion(() => Assert.Contains("3 / 3", page.Find(".page-link-static").TextContent));
         Assert.Single(page.FindAll(".tooltip-special"));
         Assert.DoesNotContain(page.FindAll("a.page-link"), c => c.TextContent.Contains("Sau"));
     }

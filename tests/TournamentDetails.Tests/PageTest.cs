@@ -14,12 +14,13 @@ namespace TournamentDetails.Tests;
 public abstract class PageTest : BunitContext
 {
     protected readonly BunitAuthorizationContext Authorization;
+    protected readonly BunitPersistentComponentState PersistentState;
 
     protected PageTest()
     {
         Services.AddTournamentDetails();
         Authorization = AddAuthorization();
-        AddBunitPersistentComponentState();
+        PersistentState = AddBunitPersistentComponentState();
         JSInterop.Mode = JSRuntimeMode.Loose;
     }
 
