@@ -3,6 +3,7 @@ using InterfaceService.Services;
 using Microsoft.AspNetCore.Components.Forms;
 using Radzen;
 using Radzen.Blazor;
+using Microsoft.AspNetCore.Components.Web;
 using Xunit;
 using ZENRETIA2.Shared;
 
@@ -17,17 +18,9 @@ public class DeckSubmissionTests : PageTest
         await Service<ITournamentService>().RegisterTournament(new RegisterTournamentModel { TournamentId = tournamentId, CustomUserId = carol.Id });
         SignIn("carol@example.com");
         var page = RenderDetails(tournamentId, gameplay);
-        page.WaitForAssertion(() => ClickButton(page, "Nộp deck để tham gia"));
+        await ClickButton(page, "Nộp deck để tham gia");
         page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll(".col-3.text-center img")));
         return page;
-    }
-
-    private static void ClickListCard(IRenderedComponent<TournamentDetails> page, string name, int times = 1)
-    {
-        for (int i = 0; i < times; i++)
-        {
-            page.Find($".col-3.text-center img[alt='{name}']").Click();
-        }
     }
 
     private static readonly string[] MainCards = { "Ember Drake", "Tide Serpent", "Stone Sentinel", "Gale Harpy", "Flame Surge", "Mystic Tide", "Mirror Trap" };
@@ -45,12 +38,12 @@ public class DeckSubmissionTests : PageTest
 
         foreach (var name in MainCards)
         {
-            ClickListCard(page, name, 3);
+            await ClickListCard(page, name, 3);
         }
-        ClickListCard(page, "Storm Dragon");
+        await ClickListCard(page, "Storm Dragon");
         Assert.Contains("Main Deck (21)", page.Markup);
         Assert.Contains("Extra Deck (1)", page.Markup);
-        ClickButton(page, "Tạo Deck");
+        await ClickButton(page, "Tạo Deck");
 
         page.WaitForAssertion(() => Assert.Contains("Chỉnh sửa deck đã nộp", page.Markup));
         var deck = await Service<IDeckService>().GetDeckById((await CarolsDuelist()).DeckId);
@@ -64,9 +57,9 @@ public class DeckSubmissionTests : PageTest
     public async Task TooFewMainCards_SavesNothingAndWarns()
     {
         var page = await OpenNewDeckEditor();
-        ClickListCard(page, "Ember Drake", 3);
+        await ClickListCard(page, "Ember Drake", 3);
 
-        ClickButton(page, "Tạo Deck");
+        await ClickButton(page, "Tạo Deck");
 
         page.WaitForAssertion(() => JSInterop.VerifyInvoke("UserDeckMissing"));
         Assert.Equal(0, (await CarolsDuelist()).DeckId);
@@ -78,17 +71,17 @@ public class DeckSubmissionTests : PageTest
     {
         var page = await OpenNewDeckEditor();
 
-        ClickListCard(page, "Ember Drake", 4);
-        ClickListCard(page, "Draw Sense");
+        await ClickListCard(page, "Ember Drake", 4);
+        await ClickListCard(page, "Draw Sense");
         foreach (var name in new[] { "Blaze Chimera", "Storm Dragon", "Abyss Knight" })
         {
-            ClickListCard(page, name, 3);
+            await ClickListCard(page, name, 3);
         }
         var bar = page.FindComponent<RadzenSelectBar<bool>>();
         await page.InvokeAsync(() => bar.Instance.ValueChanged.InvokeAsync(true));
         foreach (var name in new[] { "Quick Draw", "Iron Wall", "Last Stand" })
         {
-            ClickListCard(page, name, 3);
+            await ClickListCard(page, name, 3);
         }
 
         Assert.Contains("Main Deck (3)", page.Markup);
@@ -101,11 +94,11 @@ public class DeckSubmissionTests : PageTest
     public async Task PlusAndMinusButtons_AddAndRemoveOneCopy()
     {
         var page = await OpenNewDeckEditor();
-        ClickListCard(page, "Ember Drake", 2);
+        await ClickListCard(page, "Ember Drake", 2);
 
-        page.FindAll("button.btn-dark").First(c => c.TextContent == "+").Click();
+        await page.FindAll("button.btn-dark").First(c => c.TextContent == "+").ClickAsync(new MouseEventArgs());
         Assert.Contains("Main Deck (3)", page.Markup);
-        page.FindAll("button.btn-secondary").First(c => c.TextContent == "-").Click();
+        await page.FindAll("button.btn-secondary").First(c => c.TextContent == "-").ClickAsync(new MouseEventArgs());
 
         Assert.Contains("Main Deck (2)", page.Markup);
     }
@@ -167,15 +160,15 @@ public class DeckSubmissionTests : PageTest
     {
         SignIn("bob@example.com");
         var page = RenderDetails(1);
-        page.WaitForAssertion(() => ClickButton(page, "Chỉnh sửa deck đã nộp"));
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
         page.WaitForAssertion(() => Assert.Contains("Main Deck (20)", page.Markup));
         Assert.Contains("Extra Deck (2)", page.Markup);
         Assert.Contains("Side Deck (3)", page.Markup);
 
-        ClickListCard(page, "Iron Golem");
-        ClickButton(page, "Lưu Deck");
+        await ClickListCard(page, "Iron Golem");
+        await ClickButton(page, "Lưu Deck");
         page.WaitForAssertion(() => Assert.DoesNotContain("Main Deck (", page.Markup));
-        ClickButton(page, "Chỉnh sửa deck đã nộp");
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
 
         page.WaitForAssertion(() => Assert.Contains("Main Deck (21)", page.Markup));
         Assert.Equal(23, (await Service<IDeckService>().GetDeckById(1)).CardIDList.Count);
@@ -186,12 +179,12 @@ public class DeckSubmissionTests : PageTest
     {
         SignIn("bob@example.com");
         var page = RenderDetails(1);
-        page.WaitForAssertion(() => ClickButton(page, "Chỉnh sửa deck đã nộp"));
-        page.WaitForAssertion(() => ClickButton(page, "Sử dụng lại Deck cũ"));
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
+        await ClickButton(page, "Sử dụng lại Deck cũ");
 
         page.WaitForAssertion(() => Assert.Contains("Tạo hoặc chỉnh sửa deck", page.Markup));
         Assert.Equal(2, page.FindAll("button").Count(c => c.TextContent.Contains("Đã chọn")));
-        ClickButton(page, "Sử dụng");
+        await ClickButton(page, "Sử dụng");
 
         page.WaitForAssertion(() => JSInterop.VerifyInvoke("UserAddDeck"));
         var tournaments = await Service<ITournamentService>().GetTournamentTeamAndDuelistModel(1);
@@ -209,12 +202,12 @@ public class DeckSubmissionTests : PageTest
         }
         SignIn("bob@example.com");
         var page = RenderDetails(1);
-        page.WaitForAssertion(() => ClickButton(page, "Chỉnh sửa deck đã nộp"));
-        page.WaitForAssertion(() => ClickButton(page, "Sử dụng lại Deck cũ"));
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
+        await ClickButton(page, "Sử dụng lại Deck cũ");
         page.WaitForAssertion(() => Assert.Contains("1 / 3", page.Find(".page-link-static").TextContent));
         Assert.Equal(7, page.FindAll(".tooltip-special").Count);
 
-        page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang cuối")).Click();
+        await page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang cuối")).ClickAsync(new MouseEventArgs());
 
         page.WaitForAssertion(() => Assert.Contains("3 / 3", page.Find(".page-link-static").TextContent));
         Assert.Single(page.FindAll(".tooltip-special"));
@@ -228,15 +221,15 @@ public class DeckSubmissionTests : PageTest
     {
         JSInterop.Setup<double>("GetScreenWidth").SetResult(width);
         var page = await OpenNewDeckEditor();
-        ClickListCard(page, "Storm Dragon");
+        await ClickListCard(page, "Storm Dragon");
 
-        page.Find("div.row:has(> div.col > .card-view)").Click();
+        await page.Find("div.row:has(> div.col > .card-view)").ClickAsync(new MouseEventArgs());
 
         page.WaitForAssertion(() => Assert.Equal(opens, page.Markup.Contains("Thông tin lá bài")));
         if (opens)
         {
             Assert.Contains("Synchro Monster", page.Find(".card-modal").TextContent);
-            page.FindAll("button").First(c => c.TextContent == "Đóng").Click();
+            await page.FindAll("button").First(c => c.TextContent == "Đóng").ClickAsync(new MouseEventArgs());
             page.WaitForAssertion(() => Assert.DoesNotContain("Thông tin lá bài", page.Markup));
         }
     }

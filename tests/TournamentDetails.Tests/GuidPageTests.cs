@@ -2,6 +2,7 @@ using Bunit;
 using InterfaceService.Services;
 using Radzen.Blazor;
 using ShareComponent.Shared;
+using Microsoft.AspNetCore.Components.Web;
 using Xunit;
 using ZENRETIA2.Shared;
 
@@ -16,7 +17,7 @@ public class GuidPageTests : PageTest
     private static string GuidOf(int id) => $"00000000-0000-0000-0000-00000000000{id}";
 
     [Fact]
-    public void Header_ShowsTheTournamentTheGuideAndItsDuelists()
+    public async Task Header_ShowsTheTournamentTheGuideAndItsDuelists()
     {
         var page = RenderGuidPage(GuidOf(1));
 
@@ -31,7 +32,7 @@ public class GuidPageTests : PageTest
     }
 
     [Fact]
-    public void TeamTournament_ListsTeamsAndHasNoBackgroundWithoutALink()
+    public async Task TeamTournament_ListsTeamsAndHasNoBackgroundWithoutALink()
     {
         var page = RenderGuidPage(GuidOf(2));
 
@@ -43,7 +44,7 @@ public class GuidPageTests : PageTest
     [Theory]
     [InlineData("00000000-0000-0000-0000-000000000099")]
     [InlineData("not-a-guid")]
-    public void UnknownGuid_ShowsTheEmptyTournamentWithoutAnError(string guid)
+    public async Task UnknownGuid_ShowsTheEmptyTournamentWithoutAnError(string guid)
     {
         var page = RenderGuidPage(guid);
 
@@ -52,13 +53,13 @@ public class GuidPageTests : PageTest
     }
 
     [Fact]
-    public void SignedIn_RegistersSubmitsAndListsTheShownGameplays()
+    public async Task SignedIn_RegistersSubmitsAndListsTheShownGameplays()
     {
         SignIn("carol@example.com");
         var page = RenderGuidPage(GuidOf(1));
-        page.WaitForAssertion(() => ClickButton(page, "Đăng kí tham gia"));
+        await ClickButton(page, "Đăng kí tham gia");
 
-        page.WaitForAssertion(() => ClickButton(page, "Nộp deck để tham gia"));
+        await ClickButton(page, "Nộp deck để tham gia");
 
         page.WaitForAssertion(() => Assert.Contains("Tạo hoặc chỉnh sửa deck", page.Markup));
         Assert.Equal(3, page.FindComponent<RadzenDropDown<int>>().Instance.Data.Cast<object>().Count());
@@ -70,28 +71,28 @@ public class GuidPageTests : PageTest
     {
         SignIn("bob@example.com");
         var page = RenderGuidPage(GuidOf(1));
-        page.WaitForAssertion(() => ClickButton(page, "Chỉnh sửa deck đã nộp"));
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
         page.WaitForAssertion(() => Assert.Equal(22, page.FindAll("#deck-editor .image-container").Count));
         Assert.Contains("display:none", page.Find("#deck-editor").GetAttribute("style"));
         Assert.NotNull(page.FindComponent<AutoComplete>());
         Assert.Equal("OpenModalCard(1001)", page.Find("#deck-editor img").GetAttribute("onclick"));
 
-        ClickButton(page, "Tạo hoặc chỉnh sửa deck");
+        await ClickButton(page, "Tạo hoặc chỉnh sửa deck");
         JSInterop.VerifyInvoke("OpenDeckEditor");
-        page.FindAll("#deck-editor .image-container").Last().QuerySelector(".remove-svg").Click();
+        await page.FindAll("#deck-editor .image-container").Last().QuerySelector(".remove-svg").ClickAsync(new MouseEventArgs());
         Assert.Equal(21, page.FindAll("#deck-editor .image-container").Count);
-        page.FindAll("#deck-editor button").Last().Click();
+        await page.FindAll("#deck-editor button").Last().ClickAsync(new MouseEventArgs());
 
         page.WaitForAssertion(() => JSInterop.VerifyInvoke("UserAddDeck"));
         Assert.Equal(21, (await Service<IDeckService>().GetDeckById(1)).CardIDList.Count);
     }
 
     [Fact]
-    public void HandTest_ShowsTheDeckListsAndDrawsFromThem()
+    public async Task HandTest_ShowsTheDeckListsAndDrawsFromThem()
     {
         SignIn("bob@example.com");
         var page = RenderGuidPage(GuidOf(1));
-        page.WaitForAssertion(() => ClickButton(page, "Chỉnh sửa deck đã nộp"));
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
 
         page.WaitForAssertion(() => Assert.Equal(22, page.FindAll(".hands-test deck img").Count));
         Assert.Equal(3, page.FindAll(".hands-test sidedeck img").Count);
@@ -107,10 +108,10 @@ public class GuidPageTests : PageTest
         }
         SignIn("bob@example.com");
         var page = RenderGuidPage(GuidOf(1));
-        page.WaitForAssertion(() => ClickButton(page, "Sử dụng lại Deck cũ"));
+        await ClickButton(page, "Sử dụng lại Deck cũ");
 
         page.WaitForAssertion(() => Assert.Contains("1 / 3", page.Markup));
-        ClickButton(page, "»");
+        await ClickButton(page, "»");
 
         page.WaitForAssertion(() => Assert.Contains("3 / 3", page.Markup));
         Assert.DoesNotContain("Sử dụng lại Deck cũ", page.Markup);
@@ -121,9 +122,9 @@ public class GuidPageTests : PageTest
     {
         SignIn("gina@example.com");
         var page = RenderGuidPage(GuidOf(2));
-        page.WaitForAssertion(() => ClickButton(page, "Đăng kí tham gia"));
+        await ClickButton(page, "Đăng kí tham gia");
 
-        page.WaitForAssertion(() => ClickButton(page, "Tạo đội"));
+        await ClickButton(page, "Tạo đội");
 
         page.WaitForAssertion(() => Assert.Contains("Bạn đã đăng kí", page.Markup));
         var teams = await Service<ITournamentService>().GetTournamentTeamAndDuelistModel(2);

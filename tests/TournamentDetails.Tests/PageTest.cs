@@ -2,8 +2,10 @@ using System.Security.Claims;
 using Bunit;
 using Bunit.TestDoubles;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using TournamentDetails.Services;
+using Xunit;
 
 namespace TournamentDetails.Tests;
 
@@ -32,9 +34,21 @@ public abstract class PageTest : BunitContext
 
     protected T Service<T>() => Services.GetRequiredService<T>();
 
-    /// <summary>Clicks the first button whose text contains the given text.</summary>
-    protected static void ClickButton<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
-        page.FindAll("button").First(c => c.TextContent.Contains(text)).Click();
+    /// <summary>Waits for a button whose text contains the given text, clicks it and awaits its handler.</summary>
+    protected static Task ClickButton<T>(IRenderedComponent<T> page, string text) where T : IComponent
+    {
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), c => c.TextContent.Contains(text)));
+        return page.FindAll("button").First(c => c.TextContent.Contains(text)).ClickAsync(new MouseEventArgs());
+    }
+
+    /// <summary>Clicks a card of the editor's card list, awaiting each click's handler.</summary>
+    protected static async Task ClickListCard<T>(IRenderedComponent<T> page, string name, int times = 1) where T : IComponent
+    {
+        for (int i = 0; i < times; i++)
+        {
+            await page.Find($".col-3.text-center img[alt='{name}']").ClickAsync(new MouseEventArgs());
+        }
+    }
 
     protected IRenderedComponent<TournamentDetails> RenderDetails(int id, string gameplay = "duel-links", string slug = "sample") =>
         Render<TournamentDetails>(p => p.Add(c => c.id, id).Add(c => c.gameplay, gameplay).Add(c => c.slug, slug));

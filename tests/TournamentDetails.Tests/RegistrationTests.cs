@@ -2,6 +2,7 @@ using Bunit;
 using InterfaceService.Services;
 using Radzen;
 using Radzen.Blazor;
+using Microsoft.AspNetCore.Components.Web;
 using Xunit;
 using ZENRETIA2.Shared;
 
@@ -13,12 +14,12 @@ public class RegistrationTests : PageTest
     private const string Register = "Đăng kí tham gia";
 
     [Fact]
-    public void RegisterAlone_ShowsRegisteredWithdrawAndSubmitDeck()
+    public async Task RegisterAlone_ShowsRegisteredWithdrawAndSubmitDeck()
     {
         SignIn("carol@example.com");
         var page = RenderDetails(1);
 
-        page.WaitForAssertion(() => ClickButton(page, Register));
+        await ClickButton(page, Register);
 
         page.WaitForAssertion(() => Assert.Contains("Bạn đã đăng kí", page.Markup));
         Assert.Contains("Rút khỏi giải", page.Markup);
@@ -32,9 +33,9 @@ public class RegistrationTests : PageTest
         SignIn("gina@example.com");
         var page = RenderDetails(2, "master-duel");
 
-        page.WaitForAssertion(() => ClickButton(page, Register));
+        await ClickButton(page, Register);
         page.WaitForAssertion(() => Assert.Contains("Chọn cách bạn muốn đăng ký", page.Markup));
-        ClickButton(page, "Tạo đội");
+        await ClickButton(page, "Tạo đội");
 
         page.WaitForAssertion(() => Assert.Contains("Bạn đã đăng kí", page.Markup));
         var teams = await Service<ITournamentService>().GetTournamentTeamAndDuelistModel(2);
@@ -48,15 +49,15 @@ public class RegistrationTests : PageTest
     {
         SignIn("gina@example.com");
         var page = RenderDetails(2, "master-duel");
-        page.WaitForAssertion(() => ClickButton(page, Register));
-        page.WaitForAssertion(() => ClickButton(page, "Tham gia đội"));
+        await ClickButton(page, Register);
+        await ClickButton(page, "Tham gia đội");
 
         page.WaitForAssertion(() => Assert.Contains("Team 2", page.Markup));
         Assert.Equal(2, page.FindAll("i.fa-crown").Count);
         var joins = page.FindAll("button").Where(c => c.TextContent.Contains("Tham gia") && !c.TextContent.Contains("đội")).ToList();
         Assert.Single(joins);
 
-        joins[0].Click();
+        await joins[0].ClickAsync(new MouseEventArgs());
 
         page.WaitForAssertion(() => Assert.Contains("Bạn đã đăng kí", page.Markup));
         var teams = await Service<ITournamentService>().GetTournamentTeamAndDuelistModel(2);
@@ -64,34 +65,34 @@ public class RegistrationTests : PageTest
     }
 
     [Fact]
-    public void TeamDialog_BackReturnsToTheChoiceAndCloseClosesIt()
+    public async Task TeamDialog_BackReturnsToTheChoiceAndCloseClosesIt()
     {
         SignIn("gina@example.com");
         var page = RenderDetails(2, "master-duel");
-        page.WaitForAssertion(() => ClickButton(page, Register));
-        page.WaitForAssertion(() => ClickButton(page, "Tham gia đội"));
-        page.WaitForAssertion(() => ClickButton(page, "Quay lại"));
+        await ClickButton(page, Register);
+        await ClickButton(page, "Tham gia đội");
+        await ClickButton(page, "Quay lại");
 
         page.WaitForAssertion(() => Assert.Contains("Chọn cách bạn muốn đăng ký", page.Markup));
-        page.FindAll("button").Last(c => c.TextContent.Trim() == "Đóng").Click();
+        await page.FindAll("button").Last(c => c.TextContent.Trim() == "Đóng").ClickAsync(new MouseEventArgs());
 
         page.WaitForAssertion(() => Assert.DoesNotContain("Đăng kí đội", page.Markup));
     }
 
     [Fact]
-    public void Withdraw_RemovesTheRegistrationAndItsEmptiedTeam()
+    public async Task Withdraw_RemovesTheRegistrationAndItsEmptiedTeam()
     {
         SignIn("bob@example.com");
         var page = RenderDetails(1);
 
-        page.WaitForAssertion(() => ClickButton(page, "Rút khỏi giải"));
+        await ClickButton(page, "Rút khỏi giải");
 
         page.WaitForAssertion(() => Assert.Contains(Register, page.Markup));
         Assert.Empty(page.FindAll(".bracket-match"));
     }
 
     [Fact]
-    public void Bracket_PairsCompetitorsInRegistrationOrderAndMarksTheUser()
+    public async Task Bracket_PairsCompetitorsInRegistrationOrderAndMarksTheUser()
     {
         SignIn("carol@example.com");
         var page = RenderDetails(2, "master-duel");
@@ -102,17 +103,17 @@ public class RegistrationTests : PageTest
     }
 
     [Fact]
-    public void CreatorsTeamDialog_SearchesUsersAndAddsThemAsWaiting()
+    public async Task CreatorsTeamDialog_SearchesUsersAndAddsThemAsWaiting()
     {
         SignIn("alice@example.com");
         var page = RenderDetails(2, "master-duel");
-        page.WaitForAssertion(() => ClickButton(page, Register));
+        await ClickButton(page, Register);
         page.WaitForState(() => page.FindComponents<RadzenAutoComplete>().Count == 1);
         var search = page.FindComponent<RadzenAutoComplete>();
 
-        page.InvokeAsync(() => search.Instance.LoadData.InvokeAsync(new LoadDataArgs { Filter = "fra" }));
-        page.InvokeAsync(() => search.Instance.Change.InvokeAsync("frank"));
-        page.WaitForAssertion(() => ClickButton(page, "Thêm"));
+        await page.InvokeAsync(() => search.Instance.LoadData.InvokeAsync(new LoadDataArgs { Filter = "fra" }));
+        await page.InvokeAsync(() => search.Instance.Change.InvokeAsync("frank"));
+        await ClickButton(page, "Thêm");
 
         page.WaitForAssertion(() => Assert.Contains("Đã chọn", page.Markup));
         Assert.Contains("Yêu cầu thêm", page.Markup);
@@ -121,7 +122,7 @@ public class RegistrationTests : PageTest
     }
 
     [Fact]
-    public void SignedOut_ShowsTheLoginLink_SignedIn_TheRegisterButton()
+    public async Task SignedOut_ShowsTheLoginLink_SignedIn_TheRegisterButton()
     {
         var signedOut = RenderDetails(1);
         signedOut.WaitForAssertion(() => Assert.Equal("/login", signedOut.Find("a.btn-info").GetAttribute("href")));
@@ -134,7 +135,7 @@ public class RegistrationTests : PageTest
     [Theory]
     [InlineData(6)]
     [InlineData(7)]
-    public void FullTournamentOrClosedRegistration_ShowsNoRegisterButton(int tournamentId)
+    public async Task FullTournamentOrClosedRegistration_ShowsNoRegisterButton(int tournamentId)
     {
         SignIn("carol@example.com");
         var page = RenderDetails(tournamentId);
@@ -144,7 +145,7 @@ public class RegistrationTests : PageTest
     }
 
     [Fact]
-    public void ClosedRegistration_KeepsTheRegistrationWithoutWithdraw()
+    public async Task ClosedRegistration_KeepsTheRegistrationWithoutWithdraw()
     {
         SignIn("bob@example.com");
         var page = RenderDetails(7);
@@ -163,7 +164,7 @@ public class RegistrationTests : PageTest
         SignIn("hana@example.com");
         var page = RenderDetails(2, "master-duel");
 
-        page.WaitForAssertion(() => ClickButton(page, Register));
+        await ClickButton(page, Register);
 
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), c => c.TextContent.Contains("Tham gia đội")));
         Assert.DoesNotContain(page.FindAll("button"), c => c.TextContent.Contains("Tạo đội"));

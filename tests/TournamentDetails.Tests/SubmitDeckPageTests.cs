@@ -2,6 +2,7 @@ using Bunit;
 using InterfaceService.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Web;
 using Xunit;
 using ZENRETIA2.Shared;
 using ZENRETIA2.Shared.gRPCService;
@@ -17,25 +18,17 @@ public class SubmitDeckPageTests : PageTest
         return Render<TournamentDetailsSubmitDeck>(p => p.Add(c => c.id, id).Add(c => c.gameplay, gameplay).Add(c => c.slug, "sample"));
     }
 
-    private static void ClickListCard(IRenderedComponent<TournamentDetailsSubmitDeck> page, string name, int times = 1)
-    {
-        for (int i = 0; i < times; i++)
-        {
-            page.Find($".col-3.text-center img[alt='{name}']").Click();
-        }
-    }
-
-    private IRenderedComponent<TournamentDetailsSubmitDeck> OpenEditorByQrCode()
+    private async Task<IRenderedComponent<TournamentDetailsSubmitDeck>> OpenEditorByQrCode()
     {
         SignIn("carol@example.com");
         var page = RenderSubmitDeck(5);
-        page.WaitForAssertion(() => ClickButton(page, "Nộp deck để tham gia"));
+        await ClickButton(page, "Nộp deck để tham gia");
         page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll(".col-3.text-center img")));
         return page;
     }
 
     [Fact]
-    public void Loading_ShowsTheTournamentAndAFinishedOnesResultLink()
+    public async Task Loading_ShowsTheTournamentAndAFinishedOnesResultLink()
     {
         var open = RenderSubmitDeck(1);
         open.WaitForAssertion(() => Assert.Contains("Spring Cup", open.Find("h2").TextContent));
@@ -51,7 +44,7 @@ public class SubmitDeckPageTests : PageTest
     }
 
     [Fact]
-    public void InteractiveRender_TakesBackThePrerenderedState()
+    public async Task InteractiveRender_TakesBackThePrerenderedState()
     {
         var persisted = new TournamentDetailsPage { Tournaments = new Tournaments { Id = 1, Name = "Persisted Cup", TournamentsType = new TournamentsType { Name = "Open", GameplayTypeId = 2 } } };
         PersistentState.Persist("tournamentDetailsPage", persisted);
@@ -88,7 +81,7 @@ public class SubmitDeckPageTests : PageTest
     }
 
     [Fact]
-    public void SignedOut_ShowsTheLoginLink()
+    public async Task SignedOut_ShowsTheLoginLink()
     {
         var page = RenderSubmitDeck(5);
 
@@ -98,15 +91,15 @@ public class SubmitDeckPageTests : PageTest
     [Fact]
     public async Task SubmitDeck_SavesAndAttachesIt()
     {
-        var page = OpenEditorByQrCode();
+        var page = await OpenEditorByQrCode();
         foreach (var name in new[] { "Ember Drake", "Tide Serpent", "Stone Sentinel", "Gale Harpy", "Flame Surge", "Mystic Tide", "Mirror Trap" })
         {
-            ClickListCard(page, name, 3);
+            await ClickListCard(page, name, 3);
         }
-        ClickListCard(page, "Ember Drake");
+        await ClickListCard(page, "Ember Drake");
         Assert.Contains("Main Deck (21)", page.Markup);
 
-        ClickButton(page, "Tạo Deck");
+        await ClickButton(page, "Tạo Deck");
 
         page.WaitForAssertion(() => Assert.Contains("Chỉnh sửa deck đã nộp", page.Markup));
         var duelist = (await Service<ITournamentService>().GetTournamentTeamAndDuelistModel(5)).Duelist.Single(c => c.CustomUser.Username == "carol");
@@ -114,9 +107,9 @@ public class SubmitDeckPageTests : PageTest
     }
 
     [Fact]
-    public void ImportYdkThenEdo_EachReplacesTheEditorsCards()
+    public async Task ImportYdkThenEdo_EachReplacesTheEditorsCards()
     {
-        var page = OpenEditorByQrCode();
+        var page = await OpenEditorByQrCode();
 
         page.FindComponents<InputFile>()[0].UploadFiles(InputFileContent.CreateFromText("#main\n1001\n1001\n1022\n!side\n1017\n", "deck.ydk"));
         page.WaitForAssertion(() => Assert.Contains("Main Deck (2)", page.Markup));
@@ -134,13 +127,13 @@ public class SubmitDeckPageTests : PageTest
     {
         SignIn("bob@example.com");
         var page = RenderSubmitDeck(1);
-        page.WaitForAssertion(() => ClickButton(page, "Chỉnh sửa deck đã nộp"));
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
         page.WaitForAssertion(() => Assert.Contains("Main Deck (20)", page.Markup));
         Assert.Contains("Side Deck (3)", page.Markup);
 
-        page.FindAll("button.btn-secondary").First(c => c.TextContent == "-").Click();
-        ClickListCard(page, "Iron Golem", 2);
-        ClickButton(page, "Lưu Deck");
+        await page.FindAll("button.btn-secondary").First(c => c.TextContent == "-").ClickAsync(new MouseEventArgs());
+        await ClickListCard(page, "Iron Golem", 2);
+        await ClickButton(page, "Lưu Deck");
 
         page.WaitForAssertion(() => JSInterop.VerifyInvoke("UserAddDeck"));
         Assert.Equal(21, (await Service<IDeckService>().GetDeckById(1)).CardIDList.Count(c => c != 1022 && c != 1023));
@@ -155,15 +148,15 @@ public class SubmitDeckPageTests : PageTest
         }
         SignIn("bob@example.com");
         var page = RenderSubmitDeck(1);
-        page.WaitForAssertion(() => ClickButton(page, "Chỉnh sửa deck đã nộp"));
-        page.WaitForAssertion(() => ClickButton(page, "Sử dụng lại Deck cũ"));
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
+        await ClickButton(page, "Sử dụng lại Deck cũ");
         page.WaitForAssertion(() => Assert.Contains("1 / 3", page.Find(".page-link-static").TextContent));
 
-        page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang cuối")).Click();
+        await page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang cuối")).ClickAsync(new MouseEventArgs());
         page.WaitForAssertion(() => Assert.Contains("3 / 3", page.Find(".page-link-static").TextContent));
         Assert.Contains("Đã chọn", page.Find(".tooltip-special").TextContent);
-        page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang đầu")).Click();
-        ClickButton(page, "Sử dụng");
+        await page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang đầu")).ClickAsync(new MouseEventArgs());
+        await ClickButton(page, "Sử dụng");
 
         page.WaitForAssertion(() => JSInterop.VerifyInvoke("UserAddDeck"));
         var bob = (await Service<ITournamentService>().GetTournamentTeamAndDuelistModel(1)).Duelist.Single(c => c.CustomUser.Username == "bob");
@@ -172,16 +165,16 @@ public class SubmitDeckPageTests : PageTest
     }
 
     [Fact]
-    public void CardDialog_OpensOnANarrowScreenAndCloses()
+    public async Task CardDialog_OpensOnANarrowScreenAndCloses()
     {
         JSInterop.Setup<double>("GetScreenWidth").SetResult(500);
-        var page = OpenEditorByQrCode();
-        ClickListCard(page, "Abyss Knight");
+        var page = await OpenEditorByQrCode();
+        await ClickListCard(page, "Abyss Knight");
 
-        page.Find("div.row:has(> div.col > .card-view)").Click();
+        await page.Find("div.row:has(> div.col > .card-view)").ClickAsync(new MouseEventArgs());
 
         page.WaitForAssertion(() => Assert.Contains("XYZ Monster", page.Find(".card-modal").TextContent));
-        page.FindAll("button").First(c => c.TextContent == "Đóng").Click();
+        await page.FindAll("button").First(c => c.TextContent == "Đóng").ClickAsync(new MouseEventArgs());
         page.WaitForAssertion(() => Assert.DoesNotContain("Thông tin lá bài", page.Markup));
     }
 }
