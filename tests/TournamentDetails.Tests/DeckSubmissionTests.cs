@@ -196,10 +196,7 @@ public class DeckSubmissionTests : PageTest
     [Fact]
     public async Task ReuseOldDeck_PagesSevenDecksAtATime()
     {
-        for (int i = 0; i < 13; i++)
-        {
-            await Service<IDeckService>().AddDeck(new Deck { CustomUserId = 2, GameplayTypeId = 2, IsNotEditable = true, CardIDList = new List<int> { 1001 } });
-        }
+        await AddEarlierDecksOfBob();
         SignIn("bob@example.com");
         var page = RenderDetails(1);
         await ClickButton(page, "Chỉnh sửa deck đã nộp");

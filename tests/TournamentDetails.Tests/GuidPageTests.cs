@@ -102,10 +102,7 @@ public class GuidPageTests : PageTest
     [Fact]
     public async Task ReuseOldDecks_PagesThroughTheEarlierDecks()
     {
-        for (int i = 0; i < 13; i++)
-        {
-            await Service<IDeckService>().AddDeck(new Deck { CustomUserId = 2, GameplayTypeId = 2, IsNotEditable = true, CardIDList = new List<int> { 1001 } });
-        }
+        await AddEarlierDecksOfBob();
         SignIn("bob@example.com");
         var page = RenderGuidPage(GuidOf(1));
         await ClickButton(page, "Sử dụng lại Deck cũ");

@@ -1,11 +1,13 @@
 using System.Security.Claims;
 using Bunit;
 using Bunit.TestDoubles;
+using InterfaceService.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using TournamentDetails.Services;
 using Xunit;
+using ZENRETIA2.Shared;
 
 namespace TournamentDetails.Tests;
 
@@ -39,6 +41,15 @@ public abstract class PageTest : BunitContext
     {
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), c => c.TextContent.Contains(text)));
         return page.FindAll("button").First(c => c.TextContent.Contains(text)).ClickAsync(new MouseEventArgs());
+    }
+
+    /// <summary>Gives bob (user 2) 13 more earlier duel-links tournament decks: 15 in all, 3 pages of 7.</summary>
+    protected async Task AddEarlierDecksOfBob()
+    {
+        for (int i = 0; i < 13; i++)
+        {
+            await Service<IDeckService>().AddDeck(new Deck { CustomUserId = 2, GameplayTypeId = 2, IsNotEditable = true, CardIDList = new List<int> { 1001 } });
+        }
     }
 
     /// <summary>Clicks a card of the editor's card list, awaiting each click's handler.</summary>

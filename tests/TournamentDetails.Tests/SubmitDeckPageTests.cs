@@ -142,10 +142,7 @@ public class SubmitDeckPageTests : PageTest
     [Fact]
     public async Task ReuseOldDeck_PagesAndAttachesACopy()
     {
-        for (int i = 0; i < 13; i++)
-        {
-            await Service<IDeckService>().AddDeck(new Deck { CustomUserId = 2, GameplayTypeId = 2, IsNotEditable = true, CardIDList = new List<int> { 1001 } });
-        }
+        await AddEarlierDecksOfBob();
         SignIn("bob@example.com");
         var page = RenderSubmitDeck(1);
         await ClickButton(page, "Chỉnh sửa deck đã nộp");
