@@ -32,10 +32,6 @@ namespace Backend
         public List<DuelistRow> Duelists { get; set; } = new();
         public List<Deck> Decks { get; set; } = new();
 
-        public BackendStore()
-        {
-        }
-
         public static BackendStore Load()
         {
             using var stream = typeof(BackendStore).Assembly.GetManifestResourceStream("data.json");
