@@ -1,12 +1,9 @@
 // Stand-in for the tournament server's data services, over the in-memory BackendStore.
 // Every answer is computed from the store's data; changes stay in memory until the program stops.
 using InterfaceService.Services;
-using InterfaceService.Services.Common;
-using Microsoft.Extensions.Logging;
 using ShareComponent.Shared;
 using ZENRETIA2.Shared;
 using ZENRETIA2.Shared.Extension;
-using ZENRETIA2.Shared.gRPCService;
 
 namespace Backend
 {
