@@ -54,7 +54,7 @@ window.OpenModalCard = function (cardId) {
 
 // Draws count cards at random from the deck list inside box and shows them in its hand row.
 window.DrawHand = function (box, count) {
-    var cards = Array.prototype.slice.call(box.querySelectorAll("deck img"));
+    var cards = Array.prototype.slice.call(box.querySelectorAll(".deck img"));
     var hand = box.querySelector(".hand");
     hand.innerHTML = "";
     for (var i = 0; i < count && cards.length > 0; i++) {

@@ -94,8 +94,8 @@ public class GuidPageTests : PageTest
         var page = RenderGuidPage(GuidOf(1));
         await ClickButton(page, "Chỉnh sửa deck đã nộp");
 
-        page.WaitForAssertion(() => Assert.Equal(22, page.FindAll(".hands-test deck img").Count));
-        Assert.Equal(3, page.FindAll(".hands-test sidedeck img").Count);
+        page.WaitForAssertion(() => Assert.Equal(22, page.FindAll(".hands-test .deck img").Count));
+        Assert.Equal(3, page.FindAll(".hands-test .side-deck img").Count);
         page.WaitForAssertion(() => Assert.Equal(5, JSInterop.VerifyInvoke("DrawHand").Arguments[1]));
     }
 
