@@ -757,13 +757,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
 
     private void RenderReUsedDeck(RenderTreeBuilder builder, Deck item)
     {
-        var cardIdList = item.CardIDList;
-        if (item.SideDeckCardIDList != null)
-        {
-            cardIdList = cardIdList.Concat(item.SideDeckCardIDList).ToList();
-        }
-
-        var deckCards = ReUsedAllCardList.Where(c => cardIdList.Exists(d => d == c.CardId)).ToList();
+        var deckCards = ReUsedAllCardList.Where(c => item.CardIDList.Exists(d => d == c.CardId)).ToList();
         foreach (var card in deckCards.ToList())
         {
             var number = item.CardIDList.Count(c => c == card.CardId);
@@ -889,7 +883,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
 
         if (item.SideDeckCardIDList != null)
         {
-            var sideDeckCards = deckCards.Where(c => item.SideDeckCardIDList.Exists(d => d == c.CardId))
+            var sideDeckCards = ReUsedAllCardList.Where(c => item.SideDeckCardIDList.Exists(d => d == c.CardId))
                 .DistinctBy(c => c.CardId).ToList();
             foreach (var card in sideDeckCards.ToList())
             {

@@ -184,6 +184,9 @@ public class DeckSubmissionTests : PageTest
 
         page.WaitForAssertion(() => Assert.Contains("Tạo hoặc chỉnh sửa deck", page.Markup));
         Assert.Equal(2, page.FindAll("button").Count(c => c.TextContent.Contains("Đã chọn")));
+        var submitted = page.FindAll(".tooltip-special").Single(c => c.TextContent.Contains("Đã chọn"));
+        Assert.Equal(20, submitted.QuerySelector(".col-md > div.row").QuerySelectorAll("img").Length);
+        Assert.Equal(3, submitted.QuerySelectorAll(".col-md > div.row")[2].QuerySelectorAll("img").Length);
         await ClickButton(page, "Sử dụng");
 
         page.WaitForAssertion(() => JSInterop.VerifyInvoke("UserAddDeck"));

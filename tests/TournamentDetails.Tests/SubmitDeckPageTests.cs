@@ -152,6 +152,7 @@ public class SubmitDeckPageTests : PageTest
         await page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang cuối")).ClickAsync(new MouseEventArgs());
         page.WaitForAssertion(() => Assert.Contains("3 / 3", page.Find(".page-link-static").TextContent));
         Assert.Contains("Đã chọn", page.Find(".tooltip-special").TextContent);
+        Assert.Equal(20, page.Find(".tooltip-special .col-md > div.row").QuerySelectorAll("img").Length);
         await page.FindAll("a.page-link").First(c => c.TextContent.Contains("Trang đầu")).ClickAsync(new MouseEventArgs());
         await ClickButton(page, "Sử dụng");
 
