@@ -69,7 +69,9 @@ namespace TournamentDetails
 
             if (AllCardList.Count == 0)
             {
-                List<Card> cardList = await _cardService.GetNumberOfCard(50);
+                List<Card> cardList = CurrentGameplay.Slug.Contains("rush-duel")
+                    ? await _cardService.GetNumberOfRushCard(50)
+                    : await _cardService.GetNumberOfCard(50);
                 AllCardList = cardList.ToList();
             }
 

@@ -1556,7 +1556,14 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
         GameplayList = await _gameplayService.GetShowGamePlay();
         if (AllCardList.Count == 0)
         {
-            AllCardList = await _cardService.GetNumberOfCard(50);
+            if (CurrentGameplay.Slug.Contains("rush-duel"))
+            {
+                AllCardList = await _cardService.GetNumberOfRushCard(50);
+            }
+            else
+            {
+                AllCardList = await _cardService.GetNumberOfCard(50);
+            }
         }
 
         if (tournamentDetailsPage.IsSubmitedDeck)

@@ -175,6 +175,19 @@ public class DeckSubmissionTests : PageTest
     }
 
     [Fact]
+    public async Task EditSubmittedDeck_InARushTournament_OffersRushCards()
+    {
+        await GiveCarolASubmittedRushDeck();
+        var page = RenderDetails(4, "rush-duel");
+
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
+
+        page.WaitForAssertion(() => Assert.Contains("Main Deck (3)", page.Markup));
+        Assert.Equal(9, page.FindAll(".col-3.text-center img").Count);
+        Assert.Contains(page.FindAll(".col-3.text-center img"), c => c.GetAttribute("alt") == "Rush Lancer");
+    }
+
+    [Fact]
     public async Task ReuseOldDeck_ListsEarlierDecksAndAttachesACopyOfTheChosenOne()
     {
         SignIn("bob@example.com");

@@ -52,6 +52,17 @@ public abstract class PageTest : BunitContext
         }
     }
 
+    /// <summary>Registers carol on the rush-duel tournament (4) with a submitted deck of rush cards.</summary>
+    protected async Task GiveCarolASubmittedRushDeck()
+    {
+        var carol = await Service<IUserService>().GetSingleUserByEmail("carol@example.com");
+        await Service<ITournamentService>().RegisterTournament(new RegisterTournamentModel { TournamentId = 4, CustomUserId = carol.Id });
+        var duelist = (await Service<ITournamentService>().GetTournamentTeamAndDuelistModel(4)).Duelist.Single(c => c.CustomUser.Username == "carol");
+        duelist.DeckId = await Service<IDeckService>().AddDeck(new Deck { CustomUserId = carol.Id, GameplayTypeId = 3, CardIDList = new List<int> { 2001, 2002, 2006 } });
+        await Service<ITournamentService>().EditDuelist(duelist);
+        SignIn("carol@example.com");
+    }
+
     /// <summary>Clicks a card of the editor's card list, awaiting each click's handler.</summary>
     protected static async Task ClickListCard<T>(IRenderedComponent<T> page, string name, int times = 1) where T : IComponent
     {

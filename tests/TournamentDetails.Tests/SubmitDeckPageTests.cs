@@ -140,6 +140,18 @@ public class SubmitDeckPageTests : PageTest
     }
 
     [Fact]
+    public async Task EditSubmittedDeck_InARushTournament_OffersRushCards()
+    {
+        await GiveCarolASubmittedRushDeck();
+        var page = RenderSubmitDeck(4, "rush-duel");
+
+        await ClickButton(page, "Chỉnh sửa deck đã nộp");
+
+        page.WaitForAssertion(() => Assert.Contains("Main Deck (3)", page.Markup));
+        Assert.Contains(page.FindAll(".col-3.text-center img"), c => c.GetAttribute("alt") == "Rush Lancer");
+    }
+
+    [Fact]
     public async Task ReuseOldDeck_PagesAndAttachesACopy()
     {
         await AddEarlierDecksOfBob();
