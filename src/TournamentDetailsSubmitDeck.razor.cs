@@ -1308,6 +1308,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
         SelectText = IsMetaDuelist ? "Select Deck" : "Sử dụng";
         SelelectedText = IsMetaDuelist ? "Selected" : "Đã chọn";
 
+        persistingSubscription.Dispose();
         persistingSubscription = ApplicationState.RegisterOnPersisting(Persist);
         bool restored =
             ApplicationState.TryTakeFromJson<TournamentDetailsPage>("tournamentDetailsPage",
