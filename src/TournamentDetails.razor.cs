@@ -34,11 +34,10 @@ public partial class TournamentDetails : ComponentBase, IDisposable
     /// True shows the team list; false shows the create-or-join choice.
     /// </summary>
     public bool OpenSelectTeam;
-    public bool IsMetaDuelist = false;
     /// <summary>
     /// When true, the dialog shows English texts; when false, Vietnamese.
     /// </summary>
-    public bool IsSelroRel => IsMetaDuelist;
+    public bool IsMetaDuelist = false;
 
     public bool IsLoadingTeam = false;
     public bool IsLoadingRegisterTeam = false;
