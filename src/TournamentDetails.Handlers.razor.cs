@@ -326,9 +326,8 @@ public partial class TournamentDetails
 
     private void AddCurrentCardFromCurrentDeck(Card card)
     {
-        // Despite its name, this flag means the card is not a skill card; skill cards are never
-        // added to main or extra deck here.
-        bool Extra_deck = (!card.IsSkillCard());
+        // Skill cards are never added to main or extra deck here.
+        bool isNotSkillCard = (!card.IsSkillCard());
         bool Main_deck = (card.Type.IsMainDeckCard());
         if (SideDeck)
         {
@@ -347,7 +346,7 @@ public partial class TournamentDetails
             // Non-short-circuit & is used, so every operand is evaluated; the card goes to the
             // main deck only while under CurrentGameplay.MainDeck, else to the extra deck if it is
             // an extra-deck type under its limit.
-            if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) & Main_deck & Extra_deck)
+            if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) & Main_deck & isNotSkillCard)
             {
 
                 // The copy limit counts the whole main list, so main and extra copies of one
@@ -357,7 +356,7 @@ public partial class TournamentDetails
                     CurrentCardList.Add(card);
                 }
             }
-            else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) & (!Main_deck) & Extra_deck)
+            else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) & (!Main_deck) & isNotSkillCard)
             {
                 if (CurrentCardList.Count(c => c.CardId == card.CardId) < 3)
                 {
@@ -371,16 +370,16 @@ public partial class TournamentDetails
     #region Add/Remove Cards
     private void AddCurrentCardFromCurrentMainDeck(Card card)
     {
-        bool Extra_deck = (!card.IsSkillCard());
+        bool isNotSkillCard = (!card.IsSkillCard());
         bool Main_deck = (card.Type.IsMainDeckCard());
-        if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) & Main_deck & Extra_deck)
+        if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) & Main_deck & isNotSkillCard)
         {
             if (CurrentCardList.Count(c => c.CardId == card.CardId) < 3)
             {
                 CurrentCardList.Add(card);
             }
         }
-        else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) & (!Main_deck) & Extra_deck)
+        else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) & (!Main_deck) & isNotSkillCard)
         {
             if (CurrentCardList.Count(c => c.CardId == card.CardId) < 3)
             {
@@ -422,16 +421,16 @@ public partial class TournamentDetails
         List<int> CardIdList = (DeckList.All).Distinct().ToList();
 
 
-        List<Card> FilteredCardIdList = new List<Card>();
+        List<Card> FilteredCardList = new List<Card>();
         if (CurrentGameplay.Slug.Contains("rush-duel"))
         {
-            FilteredCardIdList = await _cardService.GetRushCardByCardIdList(CardIdList);
+            FilteredCardList = await _cardService.GetRushCardByCardIdList(CardIdList);
         }
         else
         {
-            FilteredCardIdList = await _cardService.GetCardByCardIdList(CardIdList);
+            FilteredCardList = await _cardService.GetCardByCardIdList(CardIdList);
         }
-        foreach (var item in FilteredCardIdList)
+        foreach (var item in FilteredCardList)
         {
             // For example, an id listed three times in Main adds three copies, still capped at 3
             // and by the deck size limits.
@@ -477,16 +476,16 @@ public partial class TournamentDetails
         List<string> CardNameList = (DeckList.All).Distinct().ToList();
 
 
-        List<Card> FilteredCardIdList = new List<Card>();
+        List<Card> FilteredCardList = new List<Card>();
         if (CurrentGameplay.Slug.Contains("rush-duel"))
         {
-            FilteredCardIdList = await _cardService.GetRushCardByCardNameList(CardNameList);
+            FilteredCardList = await _cardService.GetRushCardByCardNameList(CardNameList);
         }
         else
         {
-            FilteredCardIdList = await _cardService.GetCardByCardNameList(CardNameList);
+            FilteredCardList = await _cardService.GetCardByCardNameList(CardNameList);
         }
-        foreach (var item in FilteredCardIdList)
+        foreach (var item in FilteredCardList)
         {
             // A name that the card service does not return is dropped without notice.
             var currentMainCount = (DeckList.Main).Count(c => c.Equals(item.Name, StringComparison.OrdinalIgnoreCase));

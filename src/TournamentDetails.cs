@@ -100,11 +100,11 @@ namespace TournamentDetails
                     SideDeckCardList = new();
 
                     // Current Deck
-                    List<Card> listNFC = await _cardService.GetListCardByDeckId(deck.Id);
+                    List<Card> deckCards = await _cardService.GetListCardByDeckId(deck.Id);
 
-                    CurrentCardList = listNFC.Where(c => deck.CardIDList.Contains(c.CardId)).ToList();
+                    CurrentCardList = deckCards.Where(c => deck.CardIDList.Contains(c.CardId)).ToList();
 
-                    // listNFC holds each card once, so a card appearing n times in CardIDList is
+                    // deckCards holds each card once, so a card appearing n times in CardIDList is
                     // added n-1 more times here; e.g. three copies gives one from the filter plus
                     // two added. Iterating a ToList() copy keeps the loop valid while the list
                     // grows.
@@ -126,7 +126,7 @@ namespace TournamentDetails
                     {
                         // Same duplication rule as the main deck; skipped entirely when the deck
                         // has no side list, leaving SideDeckCardList empty.
-                        SideDeckCardList = listNFC.Where(c => deck.SideDeckCardIDList.Contains(c.CardId)).ToList();
+                        SideDeckCardList = deckCards.Where(c => deck.SideDeckCardIDList.Contains(c.CardId)).ToList();
 
                         foreach (Card item in SideDeckCardList.ToList())
                         {

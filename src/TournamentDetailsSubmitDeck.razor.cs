@@ -1363,15 +1363,15 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
             sr.Close();
             var cardFromYDK = result.GetCardIdListYDK();
 
-            var listcardIDyDK = cardFromYDK.All.Distinct().ToList();
+            var listCardIdYDK = cardFromYDK.All.Distinct().ToList();
             var listCardFromYDK = new List<Card>();
             if (CurrentGameplay.Slug.Contains("rush-duel"))
             {
-                listCardFromYDK = await _cardService.GetRushCardByCardIdList(listcardIDyDK);
+                listCardFromYDK = await _cardService.GetRushCardByCardIdList(listCardIdYDK);
             }
             else
             {
-                listCardFromYDK = await _cardService.GetCardByCardIdList(listcardIDyDK);
+                listCardFromYDK = await _cardService.GetCardByCardIdList(listCardIdYDK);
             }
 
             foreach (var item in listCardFromYDK)
@@ -1424,22 +1424,22 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
         {
             string result = await sr.ReadToEndAsync();
             sr.Close();
-            var cardFromYDK = result.GetCardNameListEdo();
+            var cardFromEdo = result.GetCardNameListEdo();
 
-            var listcardIDyDK = cardFromYDK.All.Distinct().ToList();
-            var listCardFromYDK = new List<Card>();
+            var listCardNameEdo = cardFromEdo.All.Distinct().ToList();
+            var listCardFromEdo = new List<Card>();
             if (CurrentGameplay.Slug.Contains("rush-duel"))
             {
-                listCardFromYDK = await _cardService.GetRushCardByCardNameList(listcardIDyDK);
+                listCardFromEdo = await _cardService.GetRushCardByCardNameList(listCardNameEdo);
             }
             else
             {
-                listCardFromYDK = await _cardService.GetCardByCardNameList(listcardIDyDK);
+                listCardFromEdo = await _cardService.GetCardByCardNameList(listCardNameEdo);
             }
 
-            foreach (var item in listCardFromYDK)
+            foreach (var item in listCardFromEdo)
             {
-                var mainNumber = cardFromYDK.Main.Count(c => c.Equals(item.Name, StringComparison.OrdinalIgnoreCase));
+                var mainNumber = cardFromEdo.Main.Count(c => c.Equals(item.Name, StringComparison.OrdinalIgnoreCase));
                 if (mainNumber > 0)
                 {
                     SideDeck = false;
@@ -1449,7 +1449,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
                     }
                 }
 
-                var sideNumber = cardFromYDK.Side.Count(c => c.Equals(item.Name, StringComparison.OrdinalIgnoreCase));
+                var sideNumber = cardFromEdo.Side.Count(c => c.Equals(item.Name, StringComparison.OrdinalIgnoreCase));
                 if (sideNumber > 0)
                 {
                     SideDeck = true;
@@ -1585,8 +1585,8 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
                     await _characterService.GetDistinctCharacterSkillByGameplayId(currentDeck.GameplayTypeId);
                 CurrentCardList = new List<Card>();
                 SideDeckCardList = new List<Card>();
-                var aLlCard = await _cardService.GetListCardByDeckId(deck.Id);
-                CurrentCardList = aLlCard.Where(c => deck.CardIDList.Exists(d => d == c.CardId)).ToList();
+                var deckCards = await _cardService.GetListCardByDeckId(deck.Id);
+                CurrentCardList = deckCards.Where(c => deck.CardIDList.Exists(d => d == c.CardId)).ToList();
                 foreach (var item in CurrentCardList.ToList())
                 {
                     var number = deck.CardIDList.Count(c => c == item.CardId);
@@ -1601,7 +1601,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
 
                 if (deck.SideDeckCardIDList != null)
                 {
-                    SideDeckCardList = aLlCard.Where(c => deck.SideDeckCardIDList.Exists(d => d == c.CardId))
+                    SideDeckCardList = deckCards.Where(c => deck.SideDeckCardIDList.Exists(d => d == c.CardId))
                         .ToList();
                     foreach (var item in SideDeckCardList.ToList())
                     {
@@ -1748,11 +1748,11 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
 
     private async Task OnChangeSelectCurrentCard(object value)
     {
-        string? x = value.ToString();
-        if (!string.IsNullOrEmpty(x) && !string.IsNullOrWhiteSpace(x))
+        string? searchValue = value.ToString();
+        if (!string.IsNullOrEmpty(searchValue) && !string.IsNullOrWhiteSpace(searchValue))
         {
-            searchModel.SearchString = x;
-            var word = x;
+            searchModel.SearchString = searchValue;
+            var word = searchValue;
             if (CurrentGameplay.Slug.Contains("rush-duel"))
             {
                 var cards = await _cardService.GetSearchRushCard(word.ToLower());
@@ -1774,7 +1774,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
 
     private void AddCurrentCardFromCurrentDeck(Card card)
     {
-        var isSkillCard = !card.IsSkillCard();
+        var isNotSkillCard = !card.IsSkillCard();
         var isMainDeck = CardExtension.IsMainDeckCard(card.Type);
         if (SideDeck)
         {
@@ -1790,14 +1790,14 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
         }
         else
         {
-            if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) && isMainDeck && isSkillCard)
+            if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) && isMainDeck && isNotSkillCard)
             {
                 if (CurrentCardList.Count(c => c.CardId == card.CardId) < 3)
                 {
                     CurrentCardList.Add(card);
                 }
             }
-            else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) && !isMainDeck && isSkillCard &&
+            else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) && !isMainDeck && isNotSkillCard &&
                      CurrentCardList.Count(c => c.CardId == card.CardId) < 3)
             {
                 CurrentCardList.Add(card);
@@ -1811,16 +1811,16 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
 
     private void AddCurrentCardFromCurrentMainDeck(Card card)
     {
-        var isSkillCard = !card.IsSkillCard();
+        var isNotSkillCard = !card.IsSkillCard();
         var isMainDeck = CardExtension.IsMainDeckCard(card.Type);
-        if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) && isMainDeck && isSkillCard)
+        if ((CurrentCardList.CountMainDeck() < CurrentGameplay.MainDeck) && isMainDeck && isNotSkillCard)
         {
             if (CurrentCardList.Count(c => c.CardId == card.CardId) < 3)
             {
                 CurrentCardList.Add(card);
             }
         }
-        else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) && !isMainDeck && isSkillCard &&
+        else if ((CurrentCardList.CountExtraDeck() < CurrentGameplay.ExtraDeck) && !isMainDeck && isNotSkillCard &&
                  CurrentCardList.Count(c => c.CardId == card.CardId) < 3)
         {
             CurrentCardList.Add(card);
