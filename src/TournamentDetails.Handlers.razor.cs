@@ -43,10 +43,9 @@ public partial class TournamentDetails
         var currentDuelist = tournamentDetailsPage.Duelist;
         if (currentDuelist != null)
         {
-            Deck CreateDeck = new Deck();
-            // The assignment replaces the fresh instance, so every field set below mutates the
-            // passed-in reused deck object itself, including the one held in the reuse list.
-            CreateDeck = Deck;
+            // CreateDeck is the passed-in reused deck object itself, so every field set below
+            // mutates it, including the one held in the reuse list.
+            Deck CreateDeck = Deck;
             // Id 0 makes AddDeck store a new deck rather than overwrite the earlier tournament
             // deck; created and updated get the same timestamp.
             CreateDeck.Id = 0;
@@ -138,8 +137,7 @@ public partial class TournamentDetails
         // check.
         RegisterModel.CustomUserId = User.Id;
         RegisterModel.TournamentId = currentItem.Id;
-        var currDuelist = tournamentDetailsPage.Duelist;
-        RegisterModel.DuelistId  = currDuelist.Id;
+        RegisterModel.DuelistId  = tournamentDetailsPage.Duelist.Id;
         await _tournamentService.CancelRegister(RegisterModel);
         await GetNewData();
         // ResetTournamentDuelist runs after the refreshed data is loaded so the toggled section
@@ -302,11 +300,10 @@ public partial class TournamentDetails
         if (!string.IsNullOrEmpty(Current_Value) && !string.IsNullOrWhiteSpace(Current_Value))
         {
             searchModel.SearchString = Current_Value;
-            string currentSearchValue = Current_Value;
             if (CurrentGameplay.Slug.Contains("rush-duel"))
             {
 
-                var adding_value = await _cardService.GetSearchRushCard(currentSearchValue.ToLower());
+                var adding_value = await _cardService.GetSearchRushCard(Current_Value.ToLower());
                 if (adding_value.Any())
                 {
                     AllCardList = adding_value.ToList();
@@ -315,7 +312,7 @@ public partial class TournamentDetails
             else
             {
 
-                var adding_value = await _cardService.GetSearchCard(currentSearchValue.ToLower());
+                var adding_value = await _cardService.GetSearchCard(Current_Value.ToLower());
                 if (adding_value.Any())
                 {
                     AllCardList = adding_value.ToList();

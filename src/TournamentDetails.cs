@@ -69,10 +69,9 @@ namespace TournamentDetails
 
             if (AllCardList.Count == 0)
             {
-                List<Card> cardList = CurrentGameplay.Slug.Contains("rush-duel")
+                AllCardList = CurrentGameplay.Slug.Contains("rush-duel")
                     ? await _cardService.GetNumberOfRushCard(50)
                     : await _cardService.GetNumberOfCard(50);
-                AllCardList = cardList.ToList();
             }
 
             if (tournamentDetailsPage.IsSubmitedDeck)
@@ -82,8 +81,7 @@ namespace TournamentDetails
                 {
                     currentDeck = deck;
 
-                    List<DeckArchetype> archetypes = await _archetypeService.GetAllArchetypeByGameplaySlug(CurrentGameplay.Slug);
-                    DeckArchetypeList = archetypes;
+                    DeckArchetypeList = await _archetypeService.GetAllArchetypeByGameplaySlug(CurrentGameplay.Slug);
 
                     var defaultArchetype = await _archetypeService.GetNoArchetypeByGameplaySlug(CurrentGameplay.Slug);
 

@@ -1332,7 +1332,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
             Keywords = "dradanex, yugioh vietnam, yugioh viet nam, yugi viet nam, ygo vietnam, ygo viet nam," +
                        "game, yugi, đấu bài, duel,lá bài,yugioh,yugi-oh, bài ma thuật, Giải đấu," + TournamentType.Name +
                        ", " + currentItem.Name + ", " +
-                       (MarkupString) TournamentType.Rules + ", " + (MarkupString) currentItem.Description;
+                       TournamentType.Rules + ", " + currentItem.Description;
             Image = ImageExtension.GetCDNLink(currentItem.Image);
             await GetNewData();
             IsLoading = false;
@@ -1513,8 +1513,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
         Duelist currentDuelist = tournamentDetailsPage.Duelist;
         if (currentDuelist != null)
         {
-            Deck newDeck = new Deck();
-            newDeck = Deck;
+            Deck newDeck = Deck;
             newDeck.Id = 0;
             newDeck.Created = DateTime.UtcNow;
             newDeck.Updated = newDeck.Created;
@@ -1702,7 +1701,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
         Keywords = "dradanex, yugioh vietnam, yugioh viet nam, yugi viet nam, ygo vietnam, ygo viet nam," +
                    "game, yugi, đấu bài, duel,lá bài,yugioh,yugi-oh, bài ma thuật, Giải đấu," + TournamentType.Name +
                    ", " + currentItem.Name + ", " +
-                   (MarkupString) TournamentType.Rules + ", " + (MarkupString) currentItem.Description;
+                   TournamentType.Rules + ", " + currentItem.Description;
         Image = ImageExtension.GetCDNLink(currentItem.Image);
         IsLoading = false;
         StateHasChanged();
@@ -1752,10 +1751,9 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
         if (!string.IsNullOrEmpty(searchValue) && !string.IsNullOrWhiteSpace(searchValue))
         {
             searchModel.SearchString = searchValue;
-            var word = searchValue;
             if (CurrentGameplay.Slug.Contains("rush-duel"))
             {
-                var cards = await _cardService.GetSearchRushCard(word.ToLower());
+                var cards = await _cardService.GetSearchRushCard(searchValue.ToLower());
                 if (cards.Any())
                 {
                     AllCardList = cards.ToList();
@@ -1763,7 +1761,7 @@ public class TournamentDetailsSubmitDeck : ComponentBase, IDisposable
             }
             else
             {
-                var cards = await _cardService.GetSearchCard(word.ToLower());
+                var cards = await _cardService.GetSearchCard(searchValue.ToLower());
                 if (cards.Any())
                 {
                     AllCardList = cards.ToList();
